@@ -1,0 +1,56 @@
+using UnityEngine;
+using System.Runtime.Serialization.Formatters.Binary;
+using System;
+
+[Serializable]
+class ProfileData
+{
+}
+
+public class GameControllerScript : MonoBehaviour
+{
+    public static GameControllerScript profile;
+
+    void Awake()
+    {
+        profile = this;
+
+        if (profile == null)
+        {
+            DontDestroyOnLoad(gameObject);
+            profile = this;
+            Load();
+        }
+        else if (profile != this)
+        {
+            Destroy(gameObject);
+        }
+    }
+
+    public void ResetAndPlay()
+    {
+    }
+
+    void StartGame()
+    {
+    }
+
+    public void Save()
+    {
+        ProfileData profileData = new ProfileData();
+
+        // Profile data is stored as a Base64 string under the "profile" key.
+        MadLevelManager.MadLevelProfile.SetProfileString("profile", Serializer.SerializeObject(profileData));
+    }
+
+    public void Load()
+    {
+        string profileString = MadLevelManager.MadLevelProfile.GetProfileString("profile");
+
+        // An empty string means nothing has been saved yet, so deserialization is skipped.
+        if (profileString.Length > 0)
+        {
+            ProfileData profileData = Serializer.DeserializeObject<ProfileData>(profileString);
+        }
+    }
+}
