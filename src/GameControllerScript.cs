@@ -13,8 +13,6 @@ public class GameControllerScript : MonoBehaviour
 
     void Awake()
     {
-        profile = this;
-
         if (profile == null)
         {
             DontDestroyOnLoad(gameObject);
@@ -29,10 +27,13 @@ public class GameControllerScript : MonoBehaviour
 
     public void ResetAndPlay()
     {
+        MadLevelManager.MadLevelProfile.Reset();
+        StartGame();
     }
 
     void StartGame()
     {
+        MadLevelManager.MadLevel.LoadLevelByName("Level1");
     }
 
     public void Save()
