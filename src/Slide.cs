@@ -274,7 +274,7 @@ public class Slide
                     // configArray is row-major from the bottom row. With width 4, index 6 is x 2,
                     // y 1. Empty strings are empty cells.
                     int x = (i % levelData.boardWidth);
-                    int y = ((int)(i / levelData.boardWidth));
+                    int y = i / levelData.boardWidth;
                     levelData.board[x, y] = new Block(x, y);
                     levelData.board[x, y].tag = tag;
                 }
@@ -310,7 +310,7 @@ public class Slide
     {
         // Bridge height is the block count over the width, rounded up. 10 blocks on width 4 give
         // 2.5, so 3 rows are checked and the warning is logged.
-        float number_rows = (float)numberOfBlocks / (float)levelData.boardWidth;
+        float number_rows = (float)numberOfBlocks / levelData.boardWidth;
         int numberOfFullRows = Mathf.CeilToInt(number_rows);
 
         if(numberOfFullRows != number_rows)
