@@ -51,7 +51,7 @@ public class GameControllerScript : MonoBehaviour
         // An empty string means nothing has been saved yet, so deserialization is skipped.
         if (profileString.Length > 0)
         {
-            ProfileData profileData = Serializer.DeserializeObject<ProfileData>(profileString);
+            Serializer.DeserializeObject<ProfileData>(profileString);
         }
     }
 }

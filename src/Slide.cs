@@ -179,11 +179,10 @@ public class Slide
         {
             instance.board[x, y] = null;
 
-            GameObject ob = null;
             UnityEngine.Object shatter = Resources.Load("Blocks/Shatters/Shatter" + block.block.tag);
             if (shatter != null )
             {
-                ob = (GameObject)Instantiate(shatter);
+                GameObject ob = (GameObject)Instantiate(shatter);
                 ob.transform.position = new Vector3(Constants.BLOCKSIZE * block.block.x, Constants.BLOCKSIZE * block.block.y);
                 // Moved far off-screen rather than destroyed. Its cell is already free.
                 block.gameObject.transform.position = new Vector3(-1000, -1000, -1000);
@@ -222,7 +221,6 @@ public class Slide
                 Block block = levelData.board[x, y];
                 if (block != null)
                 {
-					GameObject ob = null;
 					UnityEngine.Object o = Resources.Load("Blocks/" + block.tag + "Block");
 					if(o == null)
 					{
@@ -230,7 +228,7 @@ public class Slide
 						// A missing prefab stops the rebuild, and later cells stay empty.
 						return;
 					}
-                    ob = (GameObject)Instantiate(o);
+                    GameObject ob = (GameObject)Instantiate(o);
                     MonoBlock mb = ob.GetComponentInChildren<MonoBlock>();
                     mb.block = block;
                     mb.transform.position = new Vector3(Constants.BLOCKSIZE * x, Constants.BLOCKSIZE * y);
