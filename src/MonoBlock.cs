@@ -100,7 +100,7 @@ public class MonoBlock
 
         // Both coroutines start on every move. TriggerBomb does nothing for a non-bomb block or
         // for a bomb already counting down.
-        StartCoroutine(MoveBlockCorutine(move_x, move_y));
+        StartCoroutine(MoveBlockCoroutine(move_x, move_y));
         StartCoroutine(TriggerBomb());
     }
 
@@ -138,7 +138,7 @@ public class MonoBlock
         MoveBlock(0,-1);
     }
 
-    IEnumerator MoveBlockCorutine(int move_x, int move_y)
+    IEnumerator MoveBlockCoroutine(int move_x, int move_y)
     {
         // Counted before waiting, so taps and other blocks see this move as pending.
         Slide.instance.blocksMoving++;
